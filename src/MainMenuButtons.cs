@@ -65,6 +65,7 @@ public class MainMenuButtons : MonoBehaviour
 
     public void RateUs()
     {
+        PlaySound();
         Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.SwingingSteve");
     }
 
