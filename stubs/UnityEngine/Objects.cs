@@ -99,6 +99,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
+        /// <summary>Host: all of the object's components of a type.</summary>
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         /// <summary>Self first, then the children depth first; active objects only.</summary>
         public T GetComponentInChildren<T>()
