@@ -32,7 +32,7 @@ public class GroundTests
         Assert.InRange(camera.shake, 0.01f, 2);
         Assert.Equal(5, camera.decreaseFactor);
         Assert.Equal("clip0", Played().Last());
-        Assert.Equal(ground.transform.parent, GameObject.Find("Player").transform.parent);
+        Assert.Same(ground.transform.parent, GameObject.Find("Player").transform.parent);
         var held = Player;
         ground.transform.parent.position += new Vector3(1, 0, 0);
         Host.Run(0.2f);
@@ -46,7 +46,7 @@ public class GroundTests
     {
         var ground = ShootInto(type, layer);
         Assert.Equal(clip, Played().Last());
-        Assert.Equal(type == Variables.GroundType.Slide ? ground.transform.parent : null, GameObject.Find("Player").transform.parent);
+        Assert.Same(type == Variables.GroundType.Slide ? ground.transform.parent : null, GameObject.Find("Player").transform.parent);
     }
 
     [Fact]
