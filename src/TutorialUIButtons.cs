@@ -95,6 +95,7 @@ public class TutorialUIButtons : MonoBehaviour
 	{
 		PM_restartButton.gameObject.transform.GetChild(0).GetComponent<Text>().color = Color.gray;
 		Variables.GamePaused = false;
+		Time.timeScale = 1;
 		SceneManager.LoadScene(SceneManager.GetActiveScene().name);
 	}
 	
@@ -104,8 +105,8 @@ public class TutorialUIButtons : MonoBehaviour
 	public void PauseMenu()
 	{
 		tutorialText.SetActive(false);
-		// With timeScale at 0 Time.deltaTime is 0, so GrowBackground may never reach time 1 and
-		// the circle can stay at zero scale.
+		// With timeScale at 0 no fixed step runs, so GrowBackground does not reach time 1 while
+		// paused; Resume stops it.
 		Time.timeScale = 0;
 		StartCoroutine(nameof(GrowBackground));
 		player.GetComponent<Rigidbody2D>().simulated = false;
@@ -128,6 +129,9 @@ public class TutorialUIButtons : MonoBehaviour
 		// camera had while paused.
 		Camera.main.transform.position = player.transform.position - new Vector3(0,0,20);
 		
+		// The grow loop never ends while time is stopped, so it is stopped here before it can
+		// overwrite the shrink.
+		StopCoroutine(nameof(GrowBackground));
 		StartCoroutine(nameof(ShrinkBackground));
 	}
 
@@ -138,6 +142,7 @@ public class TutorialUIButtons : MonoBehaviour
 
 	public void MainMenu()
 	{
+		Time.timeScale = 1;
 		SceneManager.LoadScene(0);
 	}
 	

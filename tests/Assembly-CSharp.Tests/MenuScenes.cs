@@ -6,7 +6,7 @@ using static Level;
 /// <summary>The menu scenes as the game's would be: their objects, with the fields the scenes set.</summary>
 public static class MenuScenes
 {
-    static RectTransform Button(string name, Transform parent)
+    public static RectTransform Button(string name, Transform parent)
     {
         var rect = Panel(name, parent);
         rect.gameObject.AddComponent<Image>();
@@ -74,5 +74,3 @@ public static class MenuScenes
         menu.numberOfLevels = 10;
     }
 }
-
-public static class TutorialScene { public static void Build() { } }

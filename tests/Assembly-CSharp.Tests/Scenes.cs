@@ -12,7 +12,8 @@ using Xunit;
 /// </summary>
 public static class Scenes
 {
-    public static void Start(int buildIndex, Action extra = null)
+    /// <summary>Loads a scene of the build list, with extra objects, or another builder in its place.</summary>
+    public static void Start(int buildIndex, Action extra = null, Action build = null)
     {
         Host.Reset();
         Variables.GamePaused = Variables.PlayerIsDead = Variables.PlayerIsFiring = Variables.PlayerHasFired = false;
@@ -20,6 +21,7 @@ public static class Scenes
         Variables.CameraLocked = true;
         Variables.shotsTaken = 0;
         Action[] builders = { MenuScenes.MainMenu, MenuScenes.LevelSelect, MenuScenes.Settings, TutorialScene.Build, Level.Build, Level.Build, Level.Build };
+        builders[buildIndex] = build ?? builders[buildIndex];
         Host.Scenes(builders.Select((build, i) => (i < 4 ? Level.Names[i] : "Level 1 - " + (i - 3), i == buildIndex ? build + extra : build)).ToArray());
         Host.Load(buildIndex);
     }
