@@ -19,12 +19,14 @@ public class MainMenuTests
         Assert.Equal(new[] { menu.materials[0].color, menu.materials[1].color, menu.materials[2].color },
             new[] { menu.playButton, menu.settingsButton, menu.exitButton }.Select(b => b.GetComponent<Image>().color));
 
-        menu.RateUs();
+        foreach (var click in new System.Action[] { menu.RateUs, menu.ExitGame, menu.SettingSelect, menu.LevelSelect })
+        {
+            Get<AudioSource>("Canvas").Stop();
+            click();
+            Assert.True(Get<AudioSource>("Canvas").isPlaying);
+        }
         Assert.StartsWith("https://play.google.com/store/apps/details?id=", Host.OpenedUrl);
-        Assert.True(Get<AudioSource>("Canvas").isPlaying);
-        menu.ExitGame();
         Assert.True(Host.QuitRequested);
-        menu.LevelSelect();
         Host.Frame();
         Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
 
