@@ -34,7 +34,7 @@ namespace UnityEngine
         /// <summary>Whether the pointer is on a UI element.</summary>
         public static bool PointerOverUI { get; set; }
         /// <summary>The last image that reached the screen.</summary>
-        public static RenderTexture Screen { get; private set; }
+        public static RenderTexture LastImage { get; private set; }
 
         /// <summary>Objects made by the host in a scene's builder or before the first frame wait to wake.</summary>
         internal static bool Deferred => building || frame == 0 && !waking;
@@ -47,12 +47,12 @@ namespace UnityEngine
             activeScene = -1; frame = fixedStep = 0; pendingLoad = null; pass = 0; owed = 0; building = waking = false;
             Time.time = Time.deltaTime = 0; Time.timeScale = 1;
             mouseHeld = mouseDown = mouseUp = false; mousePosition = Vector3.zero; PointerOverUI = false;
-            QuitRequested = false; OpenedUrl = null; Screen = null;
-            UnityEngine.Screen.width = 1080; UnityEngine.Screen.height = 1920;
+            QuitRequested = false; OpenedUrl = null; LastImage = null;
+            Screen.width = 1080; Screen.height = 1920;
             Random.rng = new System.Random(1);
         }
 
-        public static void SetScreen(int width, int height) { UnityEngine.Screen.width = width; UnityEngine.Screen.height = height; }
+        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
         /// <summary>The build list: scene names in build order, each with the builder that makes its objects.</summary>
         public static void Scenes(params (string name, Action build)[] list) { scenes.Clear(); scenes.AddRange(list); }
@@ -130,9 +130,10 @@ namespace UnityEngine
             }
             Time.deltaTime = dt * Time.timeScale;
 
-            if (mouseDown)
+            var cam = Camera.main;
+            if (mouseDown && cam)
             {
-                var hit = Physics2D.At(Camera.main.ScreenToWorldPoint(mousePosition));
+                var hit = Physics2D.At(cam.ScreenToWorldPoint(mousePosition));
                 if (hit) SendTo(hit.gameObject, "OnMouseDown");
             }
             StartDue();
@@ -140,14 +141,14 @@ namespace UnityEngine
             Resume(c => c.wait is WaitForSeconds w ? Time.time >= c.at - 1e-4f && (w.seconds > 0 || c.frame < frame)
                 : !(c.wait is WaitForFixedUpdate || c.wait is WaitForEndOfFrame) && c.frame < frame);
 
-            var cam = Camera.main;
+            cam = Camera.main;
             if (cam)
             {
                 var source = new RenderTexture { contents = "frame " + frame };
                 var destination = new RenderTexture();
                 foreach (var b in cam.gameObject.components.OfType<MonoBehaviour>().ToList())
                     if (Runs(b)) Send(b, "OnRenderImage", source, destination);
-                Screen = destination.contents == null ? source : destination;
+                LastImage = destination.contents == null ? source : destination;
             }
             Resume(c => c.wait is WaitForEndOfFrame && c.pass < pass);
             foreach (var o in destroyQueue.ToList()) DestroyNow(o);
@@ -175,9 +176,9 @@ namespace UnityEngine
         public static Vector3 ToScreen(Vector3 world)
         {
             var cam = Camera.main;
-            float perUnit = UnityEngine.Screen.height / (2 * cam.orthographicSize);
+            float perUnit = Screen.height / (2 * cam.orthographicSize);
             var p = cam.transform.position;
-            return new Vector3(UnityEngine.Screen.width / 2f + (world.x - p.x) * perUnit, UnityEngine.Screen.height / 2f + (world.y - p.y) * perUnit);
+            return new Vector3(Screen.width / 2f + (world.x - p.x) * perUnit, Screen.height / 2f + (world.y - p.y) * perUnit);
         }
 
         static bool Runs(MonoBehaviour b) => b && b.awoken && b.enabled && !b.gameObject.asset && b.gameObject.activeInHierarchy;

@@ -58,8 +58,8 @@ public class ImageEffectTests
         var material = new Material();
         Start(4, () => GameObject.Find("Main Camera").AddComponent<CustomImageEffect>().effectMaterial = material);
         Host.Run(0.1f);
-        Assert.Same(material, Host.Screen.drawnWith);
-        Assert.Equal("frame 5", Host.Screen.contents);
+        Assert.Same(material, Host.LastImage.drawnWith);
+        Assert.Equal("frame 5", Host.LastImage.contents);
     }
 }
 
