@@ -121,13 +121,11 @@ namespace UnityEngine
                 rb.transform.position += (Vector3)(v * Time.fixedDeltaTime);
             }
             var colliders = Colliders();
+            var bodies = colliders.Select(c => c.body).ToList();
             var now = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
-                {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    if (a.body != b.body && a.Overlaps(b)) now.Add((a, b));
-                }
+                    if (bodies[i] != bodies[j] && colliders[i].Overlaps(colliders[j])) now.Add((colliders[i], colliders[j]));
             var ended = contacts.Where(p => !now.Contains(p)).ToList();
             var started = now.Where(p => !contacts.Contains(p)).ToList();
             contacts.Clear();
