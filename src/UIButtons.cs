@@ -164,6 +164,7 @@ public class UIButtons : MonoBehaviour {
         player.GetComponent<Rigidbody2D>().simulated = true;
         // Moves the camera back onto the player, keeping it 20 units behind on z.
         Camera.main.transform.position = player.transform.position - new Vector3(0,0,20);
+        StopCoroutine("GrowBackground");
         StartCoroutine("ShrinkBackground");
     }
 

@@ -121,6 +121,14 @@ public class LevelMenuTests
         Assert.False(ui.pauseMenu.activeSelf);
         Assert.False(Variables.GamePaused);
         Assert.Equal(new[] { "clip2", "clip5", "clip5" }, Played());
+
+        ui.PauseMenu();
+        Host.Run(0.06f);
+        ui.Resume();
+        Host.Run(0.4f);
+        Assert.Equal(Vector3.zero, GameObject.Find("BackgroundCircle").transform.localScale);
+        Assert.False(ui.pauseMenu.activeSelf);
+        Assert.False(Variables.GamePaused);
     }
 
     [Theory]
