@@ -47,6 +47,12 @@ public class AdMobs : MonoBehaviour {
         bannerView.Hide();
     }
 
+    // Each Start makes a new banner, so this one goes with the scene that made it.
+    void OnDestroy()
+    {
+        bannerView.Destroy();
+    }
+
     #region Banner callback handlers
 
     private void HandleOnAdLeavingApplication(object sender, EventArgs e)

@@ -90,8 +90,8 @@ public class CameraMovement : MonoBehaviour {
                     // either is missing the camera stays where it is.
                     if (piece1 == null)
                     {
-                        piece1 = GameObject.Find("Piece").transform;
-                        piece2 = GameObject.Find("Piece (9)").transform;
+                        piece1 = GameObject.Find("Piece")?.transform;
+                        piece2 = GameObject.Find("Piece (9)")?.transform;
                     }
 
                     if (piece1 && piece2)

@@ -41,7 +41,8 @@ public class ColliderListener : MonoBehaviour
 
     public void OnCollisionExit2D(Collision2D collision)
     {
-        collision.gameObject.transform.SetParent(null);
+        if (collision.gameObject.transform.parent == this.gameObject.transform)
+            collision.gameObject.transform.SetParent(null);
     }
 
     public void OnTriggerEnter2D(Collider2D other)

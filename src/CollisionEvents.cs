@@ -2,10 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Not a MonoBehaviour, so Unity never calls the collision method or uses the attribute.
+/// Raises events for the 2D collisions of the object it is on.
 /// </summary>
 [RequireComponent(typeof(Rigidbody2D))]
-public class CollisionEvents
+public class CollisionEvents : MonoBehaviour
 {
     //global for all game objects with this script attached
     public static event Action<CollisionEvents, Collision2D> onAllCollisionEnter = delegate { };
@@ -20,7 +20,7 @@ public class CollisionEvents
     /// <summary>
     /// The empty delegate defaults let the events be raised with no subscribers.
     /// </summary>
-    void OnCollisionEnter(Collision2D collision)
+    void OnCollisionEnter2D(Collision2D collision)
     {
         onCollisionEnter(this, collision);
         onAllCollisionEnter(this, collision);

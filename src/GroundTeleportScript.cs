@@ -60,9 +60,9 @@ public class GroundTeleportScript : MonoBehaviour
 
         Vector2 tempVelocity = rb.velocity;
         rb.velocity = Vector2.zero;
-        // Velocity is replaced by an impulse of equal size rotated by otherSideAngle; with a 90
-        // angle, (1,0) leaves as (0,1).
-        rb.AddForce(RotateVector2(tempVelocity, otherSideAngle), ForceMode2D.Impulse);
+        // Velocity is replaced by the same velocity rotated by otherSideAngle (the impulse is
+        // scaled by mass); with a 90 angle, (1,0) leaves as (0,1).
+        rb.AddForce(RotateVector2(tempVelocity, otherSideAngle) * rb.mass, ForceMode2D.Impulse);
 
         // The offset from portal to body is rotated too, so the body exits at the matching point
         // on the other side.

@@ -13,6 +13,7 @@ public class LevelSelectButton : MonoBehaviour
         if (gameObject.name.Contains("Button"))
         {
             Destroy(gameObject);
+            return;
         }
         // Strips the five-character "Level" prefix, so "Level12" gives "12".
         levelInt = gameObject.name.Substring(5, gameObject.name.Length - 5);

@@ -198,9 +198,8 @@ public class RotatingPlatform : MonoBehaviour
                 {
                     slideTimeFraction += Time.deltaTime * finalSpeed;
                     gameObject.transform.position = Vector3.Lerp(startSidePosition, endSidePosition, slideTimeFraction);
-                    // With stopAtEnd the direction flips after the first step, so the platform
-                    // turns back almost at once.
-                    if (slideTimeFraction >= 1 || stopAtEnd)
+                    // With stopAtEnd the direction never flips, so the platform stays at the end.
+                    if (slideTimeFraction >= 1 && !stopAtEnd)
                     {
                         swapDirection = true;
                     }
@@ -326,9 +325,8 @@ public class RotatingPlatform : MonoBehaviour
         switch (MovementType)
         {
             case TypeOfMovement.Rotate:
-                // The count resets only when it equals the limit exactly; a count that overshot is
-                // left alone.
-                if (alreadyRotatedFloat == rotationLimit)
+                // The count resets once it has reached the limit, also when the last step overshot it.
+                if (alreadyRotatedFloat >= rotationLimit)
                 {
                     alreadyRotatedFloat = 0;
                 }

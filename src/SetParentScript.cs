@@ -13,6 +13,7 @@ public class SetParentScript : MonoBehaviour
 
     private void OnCollisionExit2D(Collision2D collision)
     {
-        collision.gameObject.transform.SetParent(null);
+        if (collision.gameObject.transform.parent == gameObject.transform)
+            collision.gameObject.transform.SetParent(null);
     }
 }

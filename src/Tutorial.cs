@@ -82,6 +82,8 @@ public class Tutorial : MonoBehaviour
 		step = 3;
 		yield return new WaitForSeconds(1);
 		
+		currentHandPosition = hand.transform.position;
+		time = 0;
 		step = 0;
 		tutorialText.text = "Double tap to return camera to player";
 		yield return new WaitForSeconds(1);

@@ -105,8 +105,7 @@ public class TutorialUIButtons : MonoBehaviour
 	public void PauseMenu()
 	{
 		tutorialText.SetActive(false);
-		// With timeScale at 0 no fixed step runs, so GrowBackground does not reach time 1 while
-		// paused; Resume stops it.
+		// With timeScale at 0 GrowBackground runs on unscaled frame time; Resume stops it.
 		Time.timeScale = 0;
 		StartCoroutine(nameof(GrowBackground));
 		player.GetComponent<Rigidbody2D>().simulated = false;
@@ -137,6 +136,7 @@ public class TutorialUIButtons : MonoBehaviour
 
 	public void FirstLevel()
 	{
+		Time.timeScale = 1;
 		SceneManager.LoadScene("Level 1 - 1");
 	}
 
@@ -155,9 +155,9 @@ public class TutorialUIButtons : MonoBehaviour
 		// The loop ends once time passes 1, so the last scale can go a little past 1000.
 		while (time < 1)
 		{
-			time += Time.deltaTime * speed;
+			time += Time.unscaledDeltaTime * speed;
 			backgroundCircle.transform.localScale = Vector3.Lerp(new Vector3(0, 0, 0), new Vector3(1000, 1000, 1000), time);
-			yield return new WaitForFixedUpdate();
+			yield return null;
 		}
 	}
 
@@ -167,9 +167,7 @@ public class TutorialUIButtons : MonoBehaviour
 		while (time < 1)
 		{
 			time += Time.deltaTime * speed * 1.5f;
-			// The shrink starts from 10 rather than 1000, so the circle jumps down in size as soon
-			// as it begins.
-			backgroundCircle.transform.localScale = Vector3.Lerp(new Vector3(10, 10, 10), new Vector3(0, 0, 0), time);
+			backgroundCircle.transform.localScale = Vector3.Lerp(new Vector3(1000, 1000, 1000), new Vector3(0, 0, 0), time);
 			yield return new WaitForFixedUpdate();
 		}
 		

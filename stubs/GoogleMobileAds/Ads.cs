@@ -65,5 +65,7 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request) => Request = request;
         public void Show() => IsShowing = true;
         public void Hide() => IsShowing = false;
+        /// <summary>The banner is removed: it shows no more.</summary>
+        public void Destroy() => IsShowing = false;
     }
 }

@@ -11,6 +11,7 @@ namespace UnityEngine
 
         public static float deltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1;
+        public static float unscaledDeltaTime { get; internal set; }
     }
 
     public static class Screen

@@ -115,6 +115,7 @@ namespace UnityEngine
         {
             frame++;
             Wake();
+            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
             owed += Time.deltaTime;
@@ -265,6 +266,8 @@ namespace UnityEngine
 
         static void Kill(GameObject go)
         {
+            foreach (var b in go.components.OfType<MonoBehaviour>().ToList())
+                if (b.awoken && !b.destroyed) Send(b, "OnDestroy");
             go.destroyed = true;
             foreach (var c in go.components) c.destroyed = true;
             foreach (var child in go.transform.children) Kill(child.gameObject);

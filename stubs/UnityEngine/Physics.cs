@@ -17,10 +17,11 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         /// <summary>Off: the body does not move and its colliders take part in nothing.</summary>
         public bool simulated = true;
+        public float mass = 1;
 
-        /// <summary>Mass 1: an impulse adds f to the velocity, a force f times the fixed step.</summary>
+        /// <summary>An impulse adds f / mass to the velocity, a force f / mass times the fixed step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            velocity += mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime;
+            velocity += (mode == ForceMode2D.Impulse ? force : force * Time.fixedDeltaTime) / mass;
     }
 
     public sealed class PhysicsMaterial2D : Object { }

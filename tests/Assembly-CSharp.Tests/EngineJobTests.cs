@@ -47,6 +47,9 @@ public class AdBannerTests
         Assert.False(Banner(ads).IsShowing);
         ads.ShowAd();
         Assert.True(Banner(ads).IsShowing);
+        Get<UIButtons>("Canvas").RestartLevel();
+        Host.Frame();
+        Assert.False(Banner(ads).IsShowing);
     }
 }
 

@@ -35,9 +35,11 @@ public class MovingPlatformTests
     {
         Assert.Equal(20, Turned(Platform(p => p.speed = 2), 0.2f), 3);
         Assert.Equal(340, Turned(Platform(p => { p.speed = 2; p.otherWay = true; }), 0.2f), 3);
-        var stop = Platform(p => { p.rotationType = Kind.StopAtEnd; p.rotationLimit = 10; });
-        Assert.Equal(10, Turned(stop, 1), 3);
+        var stop = Platform(p => { p.rotationType = Kind.StopAtEnd; p.rotationLimit = 10; p.speed = 3; });
+        Assert.Equal(12, Turned(stop, 1), 3);
         Assert.False(stop.groundIsMoving);
+        stop.StartMovement();
+        Assert.Equal(24, Turned(stop, 1), 3);
         var swing = Platform(p => { p.rotationType = Kind.BackAndForth; p.rotationLimit = 10; });
         Assert.Equal(10, Turned(swing, 0.2f), 3);
         Assert.Equal(0, Turned(swing, 0.2f), 3);
@@ -57,7 +59,7 @@ public class MovingPlatformTests
         Assert.InRange(x(slide, 1), 5, 5.1f);
         Assert.Equal(3, x(Platform(right, flipLevel: 0), 1), 3);
         Assert.Equal(6, x(Platform(right + (p => p.otherWay = true)), 0.5f), 3);
-        Assert.InRange(x(Platform(right + (p => p.stopAtEnd = true)), 1), 5, 5.05f);
+        Assert.Equal(7, x(Platform(right + (p => p.stopAtEnd = true)), 2), 3);
     }
 
     [Fact]
@@ -288,9 +290,12 @@ public class RiderTests
         Host.Reset();
         var mover = Level.Make<BoxCollider2D>("Mover", new Vector3(2, 0, 0));
         mover.gameObject.AddComponent<SetParentScript>();
+        GameObject hit = null;
+        mover.gameObject.AddComponent<CollisionEvents>().onCollisionEnter += (events, collision) => hit = collision.gameObject;
         var rider = MovingPlatformTests.Body("Rider", Vector3.zero, new Vector2(5, 0));
         Host.Run(0.3f);
         Assert.Same(mover.transform, rider.transform.parent);
+        Assert.Same(rider.gameObject, hit);
         mover.transform.position += new Vector3(0, 1, 0);
         Assert.Equal(1, rider.transform.position.y, 3);
         Host.Run(0.4f);

@@ -252,6 +252,11 @@ public class CameraTests
         Host.Run(1);
         var mid = (GameObject.Find("Piece").transform.position + GameObject.Find("Piece (9)").transform.position) / 2;
         Assert.Equal(mid - new Vector3(0, 0, 20), Camera.main.transform.position);
+        Object.Destroy(GameObject.Find("Piece"));
+        Host.Frame();
+        var at = Camera.main.transform.position;
+        Host.Run(0.1f);
+        Assert.Equal(at, Camera.main.transform.position);
     }
 }
 

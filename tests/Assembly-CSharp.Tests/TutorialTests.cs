@@ -43,12 +43,17 @@ public class ScriptedTutorialTests
         Assert.False(GameObject.Find("TutorialText"));
         Assert.True(ui.pauseMenu.activeSelf);
         Assert.False(Get<Rigidbody2D>("Player").simulated);
+        var circle = GameObject.Find("BackgroundCircle").transform;
+        Host.Run(0.6f);
+        Assert.Equal(1000, circle.localScale.x);
         Camera.main.transform.position = new Vector3(5, 5, -20);
         ui.Resume();
         Assert.Equal((1f, true), (Time.timeScale, Get<Rigidbody2D>("Player").simulated));
         Assert.Equal(new Vector3(0, 0, -20), Camera.main.transform.position);
+        Host.Frame();
+        Assert.Equal(940, circle.localScale.x, 3);
         Host.Run(0.5f);
-        Assert.Equal(Vector3.zero, GameObject.Find("BackgroundCircle").transform.localScale);
+        Assert.Equal(Vector3.zero, circle.localScale);
         Assert.False(Variables.GamePaused || ui.pauseMenu.activeSelf);
 
         ui.LockCameraMovement();
@@ -84,9 +89,11 @@ public class ScriptedTutorialTests
     {
         Start(3, build: TutorialScene.Scripted);
         Host.Frame();
-        typeof(TutorialUIButtons).GetMethod(button).Invoke(Get<TutorialUIButtons>("Canvas"), null);
+        var ui = Get<TutorialUIButtons>("Canvas");
+        ui.PauseMenu();
+        typeof(TutorialUIButtons).GetMethod(button).Invoke(ui, null);
         Host.Frame();
-        Assert.Equal(buildIndex, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal((buildIndex, 1f), (SceneManager.GetActiveScene().buildIndex, Time.timeScale));
     }
 }
 
