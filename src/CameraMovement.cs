@@ -153,11 +153,11 @@ public class CameraMovement : MonoBehaviour {
         // The drag uses the camera's start y as the depth for both screen points, so both are
         // projected at the same distance.
         current_position.z = hit_position.z = camera_position.y;
-        Vector3 diference = Camera.main.ScreenToWorldPoint(current_position) - Camera.main.ScreenToWorldPoint(hit_position);
+        Vector3 difference = Camera.main.ScreenToWorldPoint(current_position) - Camera.main.ScreenToWorldPoint(hit_position);
         // Negated so the view moves against the finger and the world seems to follow the drag.
-        diference *= -1;
+        difference *= -1;
 
-        Vector3 move_to_position = camera_position + diference;
+        Vector3 move_to_position = camera_position + difference;
 
         transform.position = move_to_position;
 

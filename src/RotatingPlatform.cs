@@ -224,7 +224,7 @@ public class RotatingPlatform : MonoBehaviour
                         {
                             player.transform.SetParent(null);
                         }
-                        StartCoroutine("DestoryGround");
+                        StartCoroutine("DestroyGround");
                     }
                 }
                 break;
@@ -375,7 +375,7 @@ public class RotatingPlatform : MonoBehaviour
     /// The first child is removed at once and the platform itself 0.1 seconds later. It throws if
     /// there is no child.
     /// </summary>
-    public IEnumerator DestoryGround()
+    public IEnumerator DestroyGround()
     {
         Destroy(transform.GetChild(0).gameObject);
         yield return new WaitForSeconds(0.1f);

@@ -238,15 +238,15 @@ public class Tutorial : MonoBehaviour
 			Variables.shotsTaken++;
 			Variables.PlayerIsFiring = false;
 			_lineRenderer.enabled = false;
-			Vector3 a = _currentPosition;
-			Vector3 vector = (a - player.transform.position).normalized;
-			var normalized = (a - player.transform.position).sqrMagnitude;
+			Vector3 mousePos = _currentPosition;
+			Vector3 diffNormalized = (mousePos - player.transform.position).normalized;
+			var sqrDistance = (mousePos - player.transform.position).sqrMagnitude;
 			// Strength is 12.5 * sqrt(d² / 20); at the full length of 5 this is 12.5 * sqrt(1.25),
 			// about 14.
-			var magnitude = vector * 12.5f * Mathf.Sqrt(normalized / 20);
+			var force = diffNormalized * 12.5f * Mathf.Sqrt(sqrDistance / 20);
 			// The force is negated so the player is launched away from the drag direction, as with
 			// a slingshot.
-			playerRb.AddForce(-magnitude, ForceMode2D.Impulse);
+			playerRb.AddForce(-force, ForceMode2D.Impulse);
 			Camera.main.GetComponent<CameraMovement>().time = 0;
 		}
 	}

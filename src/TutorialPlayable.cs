@@ -119,12 +119,12 @@ public class TutorialPlayable : MonoBehaviour
 	/// Runs once per physics step; the loop ends only when the component is disabled or
 	/// StopAllCoroutines is called.
 	/// </summary>
-	public IEnumerator changeColour(Image gamobjectColour)
+	public IEnumerator changeColour(Image image)
 	{
 		while (enabled)
 		{
 			setTime();
-			gamobjectColour.color = Color.Lerp(Color.white, Color.gray, time);
+			image.color = Color.Lerp(Color.white, Color.gray, time);
 			yield return new WaitForFixedUpdate();
 		}
 	}
