@@ -152,7 +152,7 @@ public class TutorialUIButtons : MonoBehaviour
 		pauseButton.SetActive(false);
 		time = 0;
 		pauseMenu.SetActive(true);
-		// The loop ends once time passes 1, so the last scale can go a little past 1000.
+		// The loop ends once time passes 1; Lerp clamps there, so the last scale is 1000.
 		while (time < 1)
 		{
 			time += Time.unscaledDeltaTime * speed;
