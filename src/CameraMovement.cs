@@ -32,10 +32,10 @@ public class CameraMovement : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        player = GameObject.Find("Player").gameObject.transform;
+        player = GameObject.Find("Player").transform;
         // Starts on the goal, 20 units back on z, so the level opens looking at the goal before
         // the camera moves to the player.
-        transform.position = GameObject.Find("Goal").gameObject.transform.position - new Vector3(0,0,20) ;
+        transform.position = GameObject.Find("Goal").transform.position - new Vector3(0,0,20) ;
         StartCoroutine("StartMove");
 
         if (PlayerPrefs.GetInt("ScreenShake") == 1)
@@ -95,7 +95,7 @@ public class CameraMovement : MonoBehaviour {
                     }
 
                     if (piece1 && piece2)
-                        Camera.main.gameObject.transform.position = Vector3.Lerp(Camera.main.transform.position, ((piece1.position + piece2.position) / 2) - new Vector3(0, 0, 20) + new Vector3(Random.insideUnitCircle.x, Random.insideUnitCircle.y, 0f) * shake, time);
+                        Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, ((piece1.position + piece2.position) / 2) - new Vector3(0, 0, 20) + new Vector3(Random.insideUnitCircle.x, Random.insideUnitCircle.y, 0f) * shake, time);
                 }
             }
 

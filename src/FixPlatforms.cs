@@ -33,8 +33,8 @@ public class FixPlatforms : MonoBehaviour
 		// root to unit scale so the caps are not stretched.
 		if (gameObject.transform.localScale.x != 1)
 		{
-			gameObject.transform.GetChild(0).transform.localScale = new Vector3(transform.transform.localScale.x, 0.5f, 1);
-			transform.transform.localScale = Vector3.one;
+			gameObject.transform.GetChild(0).localScale = new Vector3(transform.localScale.x, 0.5f, 1);
+			transform.localScale = Vector3.one;
 		}
 
 		if(gameObject.transform.GetChild(0).childCount != 0)

@@ -35,7 +35,7 @@ public class GoalScript : MonoBehaviour {
 	#region Mono Behaviour
 	// Use this for initialization
 	void Awake () {
-		player = GameObject.Find("Player").gameObject;
+		player = GameObject.Find("Player");
 		transform.position = GameObject.Find("GoalPosition").transform.position;
 
 		// Scores are kept as "Level" plus build index minus buildNumberToStartAt; a missing key

@@ -67,7 +67,7 @@ public class GroundTeleportScript : MonoBehaviour
         // The offset from portal to body is rotated too, so the body exits at the matching point
         // on the other side.
         Vector2 tempDiff = gameObject.transform.position - player.transform.position;
-        player.transform.position = (Vector2)otherSide.transform.gameObject.transform.position + RotateVector2(tempDiff, otherSideAngle);
+        player.transform.position = (Vector2)otherSide.transform.position + RotateVector2(tempDiff, otherSideAngle);
         StartCoroutine(MovePlayer(collision.gameObject));
     }
 

@@ -61,7 +61,7 @@ public class PlayerMovement : MonoBehaviour
         Variables.GamePaused = false;
         Variables.shotsTaken = 0;
 
-        player = GameObject.Find("Player").gameObject;
+        player = GameObject.Find("Player");
         playerRb = player.GetComponent<Rigidbody2D>();
         originalConstraints = playerRb.constraints;
 

@@ -25,10 +25,10 @@ public class SettingsMenu : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        screenShakeMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("ScreenShake") == 1 ? true : false;
-        flipLevelMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("FlipLevel") == 1 ? true : false;
-        soundsMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("MuteSounds") == 1 ? true : false;
-        musicMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("MuteMusic") == 1 ? true : false;
+        screenShakeMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("ScreenShake") == 1;
+        flipLevelMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("FlipLevel") == 1;
+        soundsMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("MuteSounds") == 1;
+        musicMenu.GetComponent<Toggle>().isOn = PlayerPrefs.GetInt("MuteMusic") == 1;
     }
 
     void Start ()

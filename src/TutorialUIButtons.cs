@@ -46,10 +46,10 @@ public class TutorialUIButtons : MonoBehaviour
 		player = GameObject.Find("Player");
 
 		//Setting Button sizes and positions
-		lockButton.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.height / 10, Screen.height / 10);
+		lockButton.sizeDelta = new Vector2(Screen.height / 10, Screen.height / 10);
 		// The button is pushed half its own size in from the corner, so at a height of 1080 a 108
 		// px button sits 54 px from each edge.
-		lockButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(-(Screen.height/20), (Screen.height/20));
+		lockButton.anchoredPosition = new Vector2(-(Screen.height/20), (Screen.height/20));
 		
 		pauseMenu.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
 		endLevelMenu.GetComponent<RectTransform>().sizeDelta = pauseMenu.GetComponent<RectTransform>().sizeDelta;
@@ -93,7 +93,7 @@ public class TutorialUIButtons : MonoBehaviour
 
 	public void RestartLevel()
 	{
-		PM_restartButton.gameObject.transform.GetChild(0).GetComponent<Text>().color = Color.gray;
+		PM_restartButton.GetChild(0).GetComponent<Text>().color = Color.gray;
 		Variables.GamePaused = false;
 		Time.timeScale = 1;
 		SceneManager.LoadScene(SceneManager.GetActiveScene().name);
@@ -110,8 +110,8 @@ public class TutorialUIButtons : MonoBehaviour
 		StartCoroutine(nameof(GrowBackground));
 		player.GetComponent<Rigidbody2D>().simulated = false;
 		
-		PM_resumeButton.gameObject.transform.GetChild(0).GetComponent<Text>().color = Color.white;
-		PM_restartButton.gameObject.transform.GetChild(0).GetComponent<Text>().color = Color.white;
+		PM_resumeButton.GetChild(0).GetComponent<Text>().color = Color.white;
+		PM_restartButton.GetChild(0).GetComponent<Text>().color = Color.white;
 
 	}
 
@@ -123,7 +123,7 @@ public class TutorialUIButtons : MonoBehaviour
 		Time.timeScale = 1;
 		player.GetComponent<Rigidbody2D>().simulated = true;
 		tutorialText.SetActive(true);
-		PM_resumeButton.gameObject.transform.GetChild(0).GetComponent<Text>().color = Color.gray;
+		PM_resumeButton.GetChild(0).GetComponent<Text>().color = Color.gray;
 		// Resume snaps the camera back to 20 units behind the player, dropping any position the
 		// camera had while paused.
 		Camera.main.transform.position = player.transform.position - new Vector3(0,0,20);
@@ -188,7 +188,7 @@ public class TutorialUIButtons : MonoBehaviour
 		yield return new WaitForSeconds(1.5f);
 		// On death, resume is hidden and restart moves up into the top slot before the pause menu
 		// opens.
-		PM_resumeButton.transform.gameObject.SetActive(false);
+		PM_resumeButton.gameObject.SetActive(false);
 		PM_restartButton.anchoredPosition = new Vector2(0, Screen.height / 6 * 4);
 		PauseMenu();
 	}

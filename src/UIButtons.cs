@@ -77,8 +77,8 @@ public class UIButtons : MonoBehaviour {
         pauseButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(Screen.height / 20,-Screen.height / 20);
 
         // Lock Button configuration
-        lockButton.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.height / 10, Screen.height / 8);
-        lockButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(-Screen.height / 20, Screen.height / 16);
+        lockButton.sizeDelta = new Vector2(Screen.height / 10, Screen.height / 8);
+        lockButton.anchoredPosition = new Vector2(-Screen.height / 20, Screen.height / 16);
 
         // Main Pause Ui
         PM_resumeButton.sizeDelta = new Vector2(Screen.width / 4, Screen.height / 5);
@@ -173,8 +173,7 @@ public class UIButtons : MonoBehaviour {
     /// </summary>
     public void NextLevel(){
         essentialsSound.GetAudioClip(Variables.AudioClips.UIMenu);
-        int num = SceneManager.GetActiveScene().buildIndex+1;
-        SceneManager.LoadScene(num);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex + 1);
     }
 
     public void MainMenu() {
@@ -225,7 +224,7 @@ public class UIButtons : MonoBehaviour {
     /// </summary>
     public IEnumerator PlayerDiedCoroutine() {
         yield return new WaitForSeconds(1.5f);
-        PM_resumeButton.transform.gameObject.SetActive(false);        
+        PM_resumeButton.gameObject.SetActive(false);        
         PM_restartButton.anchoredPosition = new Vector2(0, Screen.height / 6 * 2);
         PauseMenu();
     }
